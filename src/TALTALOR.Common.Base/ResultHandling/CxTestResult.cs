@@ -64,7 +64,7 @@ namespace TALTALOR.Common.ResultHandling
 
         public LValue GetCxParameterNames()
         {
-            return new LValue(GetParameters().Select(x => (CxValue)new AValue(x.Key)));
+            return new LValue(GetParameters().Select(x => new AValue(x.Key)));
         }
 
         public LValue GetCxParameterValues()

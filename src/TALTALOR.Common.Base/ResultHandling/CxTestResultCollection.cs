@@ -26,7 +26,7 @@ namespace TALTALOR.Common.ResultHandling
         /// </summary>
         public CxValue GetCxValue()
         {
-            return new LValue(this.Select(x => (CxValue)new LValue(new CxValue[] { x.GetCxParameterNames(), x.GetCxParameterValues() })));
+            return new LValue(this.Select(x => new LValue(new CxValue[] { x.GetCxParameterNames(), x.GetCxParameterValues() })));
         }
 
         /// <summary>
